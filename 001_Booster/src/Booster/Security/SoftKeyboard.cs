@@ -371,15 +371,15 @@ namespace Booster.Security
             // The form is loaded and shown first, and the current colours are then copied onto it.
             // So colours changed after this call only take effect on the next Show.
             this.LoadSoftKeyboardForm();
-            this._SoftKeyboardForm.KeyboardBackColor = this._KeyboardBackColor;
-            this._SoftKeyboardForm.KeyBackColor = this._KeyBackColor;
-            this._SoftKeyboardForm.KeyTextColor = this._KeyTextColor;
-            this._SoftKeyboardForm.KeyTextDarkColor = this._KeyTextDarkColor;
-            this._SoftKeyboardForm.KeyMouseOverColor = this._KeyMouseOverColor;
-            this._SoftKeyboardForm.KeyMouseDownColor = this._KeyMouseDownColor;
-            this._SoftKeyboardForm.KeyOtherTextColor = this._KeyOtherTextColor;
-            this._SoftKeyboardForm.KeyIsShowBorder = this._KeyIsShowBorder;
-            this._SoftKeyboardForm.ShowConfigKeyboardForm();
+            this._SoftKeyboardForm.formBackColor = this._KeyboardBackColor;
+            this._SoftKeyboardForm.keyBackColor = this._KeyBackColor;
+            this._SoftKeyboardForm.keyTextColor = this._KeyTextColor;
+            this._SoftKeyboardForm.shiftTextColor = this._KeyTextDarkColor;
+            this._SoftKeyboardForm.hoverBackColor = this._KeyMouseOverColor;
+            this._SoftKeyboardForm.pressedBackColor = this._KeyMouseDownColor;
+            this._SoftKeyboardForm.accentColor = this._KeyOtherTextColor;
+            this._SoftKeyboardForm.showKeyBorders = this._KeyIsShowBorder;
+            this._SoftKeyboardForm.ApplyAppearance();
         }
         /// <summary>
         /// 弹出虚拟密码键盘窗体，并指定颜色方案
@@ -553,7 +553,7 @@ namespace Booster.Security
             }
             // The box is passed on every show, so the form follows whichever box is linked at that
             // moment.
-            this._SoftKeyboardForm.AssociatedTextBox(_PasswordTextBox);
+            this._SoftKeyboardForm.SetTextBox(_PasswordTextBox);
             if (this.KeyboardAutoLocate)
             {
                 // With auto-locate on, the form opens at the box's bottom-left corner. It is
