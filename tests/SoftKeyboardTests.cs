@@ -106,6 +106,12 @@ namespace Booster.Tests
                 Assert.Equal("xy", softKeyboard.Password);
                 Assert.Equal("xy", box.Text);
 
+                // A control key such as copy keeps the selection and both sides.
+                box.SelectAll();
+                Ui.Type(box, '\x03');
+                Assert.Equal("xy", softKeyboard.Password);
+                Assert.Equal("xy", box.Text);
+
                 box.Text = "x";
                 Assert.Equal("x", softKeyboard.Password);
                 box.Text = "x#$";

@@ -594,8 +594,9 @@ namespace Booster.Security
             }
             // A selection means the next key replaces or deletes part of the box's text, which
             // cannot be matched to positions in the stored password. So both the box and the
-            // stored password are emptied, and the key then starts a new entry.
-            if (_PasswordTextBox.SelectionLength > 0)
+            // stored password are emptied, and the key then starts a new entry. Control keys that
+            // are filtered below change no text, so they leave both sides alone.
+            if (_PasswordTextBox.SelectionLength > 0 && (e.KeyChar == 8 || e.KeyChar == 0x00 || e.KeyChar >= 0x20))
             {
                 _PasswordTextBox.Clear();
                 this.Clear();

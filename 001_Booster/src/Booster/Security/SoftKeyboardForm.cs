@@ -224,6 +224,8 @@ namespace Booster.Security {
             pnlCapsLock.BackColor = keyBackColor;
             pnlShift.BackColor = keyBackColor;
 
+            keyTextBrush.Dispose();
+            shiftTextBrush.Dispose();
             keyTextBrush = new System.Drawing.SolidBrush(keyTextColor);
             shiftTextBrush = new System.Drawing.SolidBrush(shiftTextColor);
 
@@ -627,19 +629,21 @@ namespace Booster.Security {
             borderGraphics = control.CreateGraphics();
 
             if (raised) {
-                borderGraphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlLight)), 0, 0, 0, control.Height - 1);
-                borderGraphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlLight)), 0, 0, control.Width - 1, 0);
+                borderGraphics.DrawLine(System.Drawing.SystemPens.ControlLight, 0, 0, 0, control.Height - 1);
+                borderGraphics.DrawLine(System.Drawing.SystemPens.ControlLight, 0, 0, control.Width - 1, 0);
 
-                borderGraphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), 1, control.Height - 1, control.Width - 1, control.Height - 1);
-                borderGraphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), control.Width - 1, 1, control.Width - 1, control.Height - 1);
+                borderGraphics.DrawLine(System.Drawing.SystemPens.ControlDark, 1, control.Height - 1, control.Width - 1, control.Height - 1);
+                borderGraphics.DrawLine(System.Drawing.SystemPens.ControlDark, control.Width - 1, 1, control.Width - 1, control.Height - 1);
+                borderGraphics.Dispose();
                 return;
             }
 
-            borderGraphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), 0, 0, 0, control.Height - 1);
-            borderGraphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), 0, 0, control.Width - 1, 0);
+            borderGraphics.DrawLine(System.Drawing.SystemPens.ControlDark, 0, 0, 0, control.Height - 1);
+            borderGraphics.DrawLine(System.Drawing.SystemPens.ControlDark, 0, 0, control.Width - 1, 0);
 
-            borderGraphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlLight)), 1, control.Height - 1, control.Width - 1, control.Height - 1);
-            borderGraphics.DrawLine(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlLight)), control.Width - 1, 1, control.Width - 1, control.Height - 1);
+            borderGraphics.DrawLine(System.Drawing.SystemPens.ControlLight, 1, control.Height - 1, control.Width - 1, control.Height - 1);
+            borderGraphics.DrawLine(System.Drawing.SystemPens.ControlLight, control.Width - 1, 1, control.Width - 1, control.Height - 1);
+            borderGraphics.Dispose();
         }
 
         private KeyInfo paintKeyInfo;
@@ -655,6 +659,10 @@ namespace Booster.Security {
         void PaintKey(System.Windows.Forms.Panel keyPanel) {
             paintKeyInfo = (KeyInfo)keyPanel.Tag;
 
+            // The previous paint's Graphics is released here, since the paint returns in many places.
+            if (keyGraphics != null) {
+                keyGraphics.Dispose();
+            }
             keyGraphics = keyPanel.CreateGraphics();
 
             // Only the backspace arrow uses the larger font. Every other label uses the 9-point
@@ -1209,6 +1217,7 @@ namespace Booster.Security {
             if (charWindow != null) {
                 clearGraphics = charWindow.CreateGraphics();
                 clearGraphics.Clear(BackColor);
+                clearGraphics.Dispose();
                 DrawBorder(charWindow, true);
             }
         }
@@ -1343,6 +1352,8 @@ namespace Booster.Security {
 
             charWindowGraphics.DrawString(charsAfter, charWindowFont, shiftTextBrush,
                 new System.Drawing.PointF((charWindow.ClientRectangle.Width + currentCharSize.Width) / 2.0F, charTop));
+            charWindowFont.Dispose();
+            charWindowGraphics.Dispose();
 
             DrawBorder(charWindow, true);
         }
