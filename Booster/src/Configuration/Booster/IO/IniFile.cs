@@ -37,7 +37,7 @@ namespace Configuration.Booster.IO
         /// <summary>
         /// 最近一次静态读写操作是否失败。
         /// </summary>
-        public static bool LastLoadFailed;
+        public static bool LastOperationFailed;
 
         /// <summary>
         /// 最近一次静态读写操作失败的原因信息。
@@ -1072,7 +1072,7 @@ namespace Configuration.Booster.IO
         /// <param name="keyName">
         /// 指定的配置项名称。
         /// </param>
-        public void SetComment(
+        public void RemoveKey(
             string sectionName, string keyName)
         {
             IniSection section =
@@ -1469,8 +1469,7 @@ namespace Configuration.Booster.IO
                 return false;
             }
 
-            // SetComment removes the key; see its body.
-            iniFile.SetComment(sectionName, keyName);
+            iniFile.RemoveKey(sectionName, keyName);
 
             return TrySave(path, iniFile);
         }
@@ -1542,7 +1541,7 @@ namespace Configuration.Booster.IO
         {
             // Reset before each load so the flag reflects only this call. LastError is left as it
             // was.
-            LastLoadFailed = false;
+            LastOperationFailed = false;
 
             // The constructor does the reading; HasError is its only failure signal, because a
             // missing file loads as empty.
@@ -1551,7 +1550,7 @@ namespace Configuration.Booster.IO
 
             if (iniFile.HasError)
             {
-                LastLoadFailed = true;
+                LastOperationFailed = true;
                 LastError = iniFile.ErrorMessage;
 
                 return false;
@@ -1576,7 +1575,7 @@ namespace Configuration.Booster.IO
 
             if (iniFile.HasError)
             {
-                LastLoadFailed = true;
+                LastOperationFailed = true;
                 LastError = iniFile.ErrorMessage;
 
                 return false;
