@@ -31,7 +31,7 @@ namespace Booster.Security {
 
         private System.Windows.Forms.Panel pnlStatus;
         private System.Windows.Forms.Label lblPrompt;
-        private System.Windows.Forms.Panel panel1;
+        private System.Windows.Forms.Panel pnlMode;
         private System.Windows.Forms.Label lblOtherForm;
         private System.Windows.Forms.Label lblHide;
         private System.Windows.Forms.Label lblNormal;
@@ -53,7 +53,7 @@ namespace Booster.Security {
         private void InitializeComponent() {
             this.pnlStatus = new System.Windows.Forms.Panel();
             this.lblPrompt = new System.Windows.Forms.Label();
-            this.panel1 = new System.Windows.Forms.Panel();
+            this.pnlMode = new System.Windows.Forms.Panel();
             this.lblOtherForm = new System.Windows.Forms.Label();
             this.lblHide = new System.Windows.Forms.Label();
             this.lblNormal = new System.Windows.Forms.Label();
@@ -61,13 +61,13 @@ namespace Booster.Security {
             this.radioHide = new System.Windows.Forms.RadioButton();
             this.radioNormal = new System.Windows.Forms.RadioButton();
             this.pnlStatus.SuspendLayout();
-            this.panel1.SuspendLayout();
+            this.pnlMode.SuspendLayout();
             this.SuspendLayout();
             // 
             // pnlStatus
             // 
             this.pnlStatus.Controls.Add(this.lblPrompt);
-            this.pnlStatus.Controls.Add(this.panel1);
+            this.pnlStatus.Controls.Add(this.pnlMode);
             this.pnlStatus.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.pnlStatus.Location = new System.Drawing.Point(1, 81);
             this.pnlStatus.Name = "pnlStatus";
@@ -89,19 +89,19 @@ namespace Booster.Security {
             this.lblPrompt.MouseDown += new System.Windows.Forms.MouseEventHandler(this.lblPrompt_MouseDown);
             this.lblPrompt.MouseEnter += new System.EventHandler(this.lblPrompt_MouseEnter);
             // 
-            // panel1
+            // pnlMode
             // 
-            this.panel1.Controls.Add(this.lblOtherForm);
-            this.panel1.Controls.Add(this.lblHide);
-            this.panel1.Controls.Add(this.lblNormal);
-            this.panel1.Controls.Add(this.radioOtherForm);
-            this.panel1.Controls.Add(this.radioHide);
-            this.panel1.Controls.Add(this.radioNormal);
-            this.panel1.Dock = System.Windows.Forms.DockStyle.Left;
-            this.panel1.Location = new System.Drawing.Point(0, 0);
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(148, 16);
-            this.panel1.TabIndex = 2;
+            this.pnlMode.Controls.Add(this.lblOtherForm);
+            this.pnlMode.Controls.Add(this.lblHide);
+            this.pnlMode.Controls.Add(this.lblNormal);
+            this.pnlMode.Controls.Add(this.radioOtherForm);
+            this.pnlMode.Controls.Add(this.radioHide);
+            this.pnlMode.Controls.Add(this.radioNormal);
+            this.pnlMode.Dock = System.Windows.Forms.DockStyle.Left;
+            this.pnlMode.Location = new System.Drawing.Point(0, 0);
+            this.pnlMode.Name = "pnlMode";
+            this.pnlMode.Size = new System.Drawing.Size(148, 16);
+            this.pnlMode.TabIndex = 2;
             // 
             // lblOtherForm
             // 
@@ -193,8 +193,8 @@ namespace Booster.Security {
             this.TopMost = true;
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.SoftKeyboardForm_Paint);
             this.pnlStatus.ResumeLayout(false);
-            this.panel1.ResumeLayout(false);
-            this.panel1.PerformLayout();
+            this.pnlMode.ResumeLayout(false);
+            this.pnlMode.PerformLayout();
             this.ResumeLayout(false);
 
         }
