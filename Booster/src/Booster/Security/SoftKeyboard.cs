@@ -561,8 +561,7 @@ namespace Booster.Security
                 // coordinates. With no box linked, the location is left as it was.
                 if (_PasswordTextBox != null)
                 {
-                    Point p = _PasswordTextBox.Parent.PointToScreen(new Point(_PasswordTextBox.Left, _PasswordTextBox.Bottom));
-                    _SoftKeyboardForm.Location = p;
+                    _SoftKeyboardForm.Location = _PasswordTextBox.Parent.PointToScreen(new Point(_PasswordTextBox.Left, _PasswordTextBox.Bottom));
                 }
             }
             else

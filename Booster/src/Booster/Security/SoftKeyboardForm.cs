@@ -609,18 +609,12 @@ namespace Booster.Security {
             return new System.Drawing.Point(keyX, keyY);
         }
 
-        private int clientWidth;
-        private int clientHeight;
-
         /// <summary>
         /// The width is fixed, and the height adds the status strip. With the designer's 16-pixel
         /// strip the client area is 364x132.
         /// </summary>
         System.Drawing.Size GetClientSize() {
-            clientWidth = 364;
-            clientHeight = 116 + pnlStatus.Height;
-
-            return new System.Drawing.Size(clientWidth, clientHeight);
+            return new System.Drawing.Size(364, 116 + pnlStatus.Height);
         }
 
         private System.Drawing.Graphics borderGraphics;
@@ -796,7 +790,7 @@ namespace Booster.Security {
 
             // The order matters: pressed wins over hovered, and a key that is neither hovered nor
             // pressed returns to the plain key color.
-            if (hovered && pressed != false) {
+            if (hovered && pressed) {
                 newKeyBackColor = pressedBackColor;
             } else if (hovered && !pressed) {
                 newKeyBackColor = hoverBackColor;
@@ -830,11 +824,11 @@ namespace Booster.Security {
                 e.X >= movedPanel.Width || e.Y >= movedPanel.Height
                 ) {
                 if (e.Button == System.Windows.Forms.MouseButtons.Left) {
-                    SetKeyState((System.Windows.Forms.Panel)sender, false, false);
+                    SetKeyState(movedPanel, false, false);
                 }
             } else {
                 if (e.Button == System.Windows.Forms.MouseButtons.Left) {
-                    SetKeyState((System.Windows.Forms.Panel)sender, true, true);
+                    SetKeyState(movedPanel, true, true);
                 }
             }
         }
@@ -958,15 +952,13 @@ namespace Booster.Security {
             owner.DisposeKeyboardWindow();
         }
 
-        private System.Random decoyRandom;
         private string decoyChar;
 
         void InputText(string text) {
-            decoyRandom = new Random();
             // The text box only ever receives a random decoy, while the real character goes to the
             // owner. Next(33, 126) excludes its upper bound, so the decoy is one printable ASCII
             // character from '!' (33) to '}' (125). A new Random is created on every keystroke.
-            decoyChar = ((char)decoyRandom.Next(33, 126)).ToString();
+            decoyChar = ((char)new Random().Next(33, 126)).ToString();
             if (targetTextBox != null) {
                 targetTextBox.AppendText(decoyChar);
             }
@@ -1154,7 +1146,6 @@ namespace Booster.Security {
 
         private System.Drawing.Rectangle workingArea;
         private System.Random positionRandom;
-        private System.Drawing.Point charWindowLocation;
 
         void ShowCharWindow() {
             // Any existing pop-up is closed first, so at most one character window exists at a
@@ -1187,8 +1178,7 @@ namespace Booster.Security {
             charWindowTop = Math.Max((workingArea.Bottom - workingArea.Top - charWindow.Height), 0);
             charWindowTop = positionRandom.Next(charWindowTop) + workingArea.Top;
 
-            charWindowLocation = new System.Drawing.Point(charWindowLeft, charWindowTop);
-            charWindow.Location = charWindowLocation;
+            charWindow.Location = new System.Drawing.Point(charWindowLeft, charWindowTop);
 
             // Showing the character window activates it, which deactivates this form. The
             // Deactivate handler checks this flag and returns early, so the keyboard is not
